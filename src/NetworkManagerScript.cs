@@ -54,6 +54,19 @@ public partial class NetworkManagerScript : MonoBehaviour {
         }
     }
 
+    private void startRoom() {
+        net.matchMaker.CreateMatch("Room", 4, true, "", "", "", 0, 0, net.OnMatchCreate);
+    }
+
+    private void onListingMatches(bool success, string extendedInfo, List<MatchInfoSnapshot> matches) {
+        clearList();
+        if (success && matches.Count > 0) {
+            // Joins the first match listed.
+            net.matchMaker.JoinMatch(matches[0].networkId, "", "", "", 0, 0, net.OnMatchJoined);
+            joinedMatch = true;
+        }
+    }
+
     private List<GameObject> listOfRooms = new List<GameObject>();
 
     private void clearList() {
