@@ -165,15 +165,19 @@ public class GameControl : MonoBehaviour
             }
             return;
         }
-        // Finds the active player before its position is read below.
+        // Records the active player's position, when there is one, before it is saved below.
         updateCurrentPlayer();
+        if (player != null)
+        {
+            updatePlayerSavedCords();
+        }
         PlayFab.ClientModels.UpdateUserDataRequest query = new PlayFab.ClientModels.UpdateUserDataRequest()
         {
             Data = new Dictionary<string, string>() {
             {"Username", username},
             {"MaxHealth", "" + maxHealth},
             {"Health", "" + health},
-            {"SavedLocation", "" + player.transform.position.x + ", " + player.transform.position.y + ", " + player.transform.position.z },
+            {"SavedLocation", "" + savedLocationX + ", " + savedLocationY + ", " + savedLocationZ },
             {"CapsuleData", healthCapsuleManager.getCapsuleData() }
 
             }
@@ -206,7 +210,7 @@ public class GameControl : MonoBehaviour
     }
 
     /// <summary>
-    /// save reads the live position and never reads these fields.
+    /// Keeps the live position, which save writes and a new player spawns at.
     /// </summary>
     public void updatePlayerSavedCords() 
     {
