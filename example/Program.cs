@@ -66,6 +66,7 @@ public class Host
                 foreach (var key in words[1].Split('+')) Input.held.Add(Enum.Parse<KeyCode>(key));
                 Frames(Count(2, 1));
                 Input.held.Clear();
+                Frames(1);
                 break;
             case "drag":
                 Input.mouseHeld.Add(1);
