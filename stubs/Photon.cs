@@ -12,7 +12,7 @@ using Photon.Realtime;
 namespace ExitGames.Client.Photon
 {
     public enum ConnectionProtocol { Udp }
-    public enum DebugLevel { ERROR, WARNING, INFO }
+    public enum DebugLevel { ERROR }
 }
 
 namespace Photon.Realtime
@@ -63,7 +63,6 @@ namespace Photon.Pun
         public PhotonStream(bool write, object[] incoming = null) { IsWriting = write; values = new Queue<object>(incoming ?? new object[0]); }
         public void SendNext(object obj) => values.Enqueue(obj);
         public object ReceiveNext() => values.Dequeue();
-        public object[] ToArray() => values.ToArray();
     }
 
     public class PhotonView : MonoBehaviour

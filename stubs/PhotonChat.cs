@@ -46,7 +46,6 @@ namespace Photon.Chat
         HashSet<string> subscribed = new HashSet<string>();
         string userId;
         bool connected;
-        int status;
 
         public string ChatRegion { get; set; }
 
@@ -100,11 +99,7 @@ namespace Photon.Chat
             return true;
         }
 
-        public bool SetOnlineStatus(int status)
-        {
-            this.status = status;
-            return connected;
-        }
+        public bool SetOnlineStatus(int status) => connected;
     }
 
     /// <summary>The chat view: shows the chosen channel's messages in its Text.</summary>
