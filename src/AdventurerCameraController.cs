@@ -25,13 +25,13 @@ public class AdventurerCameraController : MonoBehaviour
     {
         gameControl = FindObjectOfType<GameControl>();
         pid = player.GetComponent<NetworkIdentity>();
+        // The follow distance comes from where the camera sits in the scene at start and stays
+        // constant afterwards, also for a player that only becomes active later.
+        offset = Vector3.Distance(body.transform.position, transform.position);
         if (!player.GetComponent<PlayerEntityScript>().isActive()) {
             GetComponent<Camera>().enabled = false;
             return;
         }
-        // The follow distance comes from where the camera sits in the scene at start and stays
-        // constant afterwards.
-        offset = Vector3.Distance(body.transform.position, transform.position);
     }
 
     void Update() {

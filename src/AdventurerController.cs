@@ -160,7 +160,7 @@ public class AdventurerController : MonoBehaviour
         {
             renderer.material.SetColor("_Color", Color.green);
             // This second portion will simulate gravity when grounded without an insane velocity being needed
-            if (onFirmGround || verticalVelocity == 0)
+            if (onFirmGround || verticalVelocity == 0 || charController.isGrounded)
             {
                 // Replaces the value rather than adding to it, so resting velocity stays at one
                 // frame of gravity, about -0.3 at 60 fps.

@@ -157,9 +157,15 @@ public class HealthCapsuleManager : MonoBehaviour
         }
         else
         {
-            // A new area's entry begins with count 1 and the one capsule; completion is not
-            // checked on this path.
+            // A new area's entry begins with count 1 and the one capsule; it is complete at once
+            // when the world holds a single capsule there.
             string areaStringToAdd = capsuleAreaName + ", 1, " + capsuleNumber;
+            string[] worldAreaString = getWorldStringsForArea(capsuleAreaName);
+            if (worldAreaString != null && int.Parse(worldAreaString[1]) == 1)
+            {
+                gameControl.maxHealth += incrementMaxHealthAmmount;
+                gameControl.health += incrementMaxHealthAmmount;
+            }
 
             string[] newAreaData = new string[areaData.Length + 1];
             int counter = 0;

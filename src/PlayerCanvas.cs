@@ -12,7 +12,7 @@ public class PlayerCanvas : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        usernameText.text = FindObjectOfType<GameControl>().username;
+        usernameText.text = Player.GetComponent<PhotonView>().Owner?.NickName;
         findActiveCamera();
     }
 
@@ -25,8 +25,11 @@ public class PlayerCanvas : MonoBehaviour
             findActiveCamera();
         }
 
-        // Turns the name label to face the active camera. This runs even if no camera was found.
-        transform.forward = camera.transform.forward;
+        // Turns the name label to face the active camera, once one is found.
+        if (camera != null)
+        {
+            transform.forward = camera.transform.forward;
+        }
     }
 
     private void findActiveCamera()

@@ -72,7 +72,7 @@ public class PlayerEntityScript : MonoBehaviour, IPunObservable
 
         GameControl gameControl = FindObjectOfType<GameControl>();
         Vector3 newPosition = new Vector3(gameControl.savedLocationX, gameControl.savedLocationY, gameControl.savedLocationZ);
-        this.transform.SetPositionAndRotation(newPosition, new Quaternion());
+        this.transform.SetPositionAndRotation(newPosition, Quaternion.identity);
 
     }
 

@@ -1,5 +1,5 @@
 // Stand-in for Unity's physics (UnityEngine): axis-aligned collider bounds, Physics.Raycast, and
-// CharacterController.Move stopping on solid colliders and entering triggers.
+// CharacterController.Move stopping on solid colliders (isGrounded when it ends on one) and entering triggers.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -41,6 +41,9 @@ namespace UnityEngine
         public float height = 2, radius = 0.5f;
         public override Bounds bounds => new Bounds(transform.position, new Vector3(radius * 2, height, radius * 2));
 
+        /// <summary>Whether the body stood on a solid collider when the last Move ended.</summary>
+        public bool isGrounded { get; private set; }
+
         /// <summary>Moves one axis at a time, stopping at the face of any solid collider in the way.</summary>
         public void Move(Vector3 motion)
         {
@@ -60,6 +63,7 @@ namespace UnityEngine
                 p[axis] += delta;
                 transform.position = p;
             }
+            isGrounded = solid.Any(o => bounds.Overlaps(o.bounds, 1) && Math.Abs(bounds.Min(1) - o.bounds.Max(1)) < 1e-3f);
             foreach (var trigger in Physics.Colliders().Where(c => c.isTrigger && c.bounds.Overlaps(bounds) && !triggersBefore.Contains(c)))
                 foreach (var script in gameObject.components.OfType<MonoBehaviour>().ToList()) Engine.Call(script, "OnTriggerEnter", trigger);
         }

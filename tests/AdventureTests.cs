@@ -90,6 +90,11 @@ public class AdventureTests
         Assert.True(twice > single + 1, $"double jump peak {twice}, single {single}");
         var thrice = Peak(game, "key Space", "wait 0.3", "key Space", "wait 0.3", "key Space");
         Assert.Equal(twice, thrice, 1);
+
+        // Landed, the fall speed is gone: walking off the ground's edge (z 115) starts from rest.
+        game.Get<AdventurerController>("Body").moveToPosition(spawn.x, spawn.y, 113);
+        game.Run("wait 0.1", "key W 35");
+        Assert.InRange(game.Position("Body").y, spawn.y - 1, spawn.y - 0.1f);
     }
 
     [Fact]
@@ -122,8 +127,13 @@ public class AdventureTests
 
         var other = UnityEngine.Object.Instantiate((GameObject)Resources.Load("PhotonPrefabs/Player"));
         game.Run("wait 0.02");
-        Assert.False(other.GetComponent<PlayerEntityScript>().camera.GetComponent<Camera>().enabled);
+        var otherEntity = other.GetComponent<PlayerEntityScript>();
+        Assert.False(otherEntity.camera.GetComponent<Camera>().enabled);
         Assert.True(game.Get<Camera>("Camera").enabled);
+        // Offline every player is active: the other camera now follows its own body from behind.
+        game.Run("key Escape", "click Multiplayer", "click Disconnect", "wait 0.04");
+        Assert.True(otherEntity.camera.GetComponent<Camera>().enabled);
+        Assert.Equal(distance, Vector3.Distance(otherEntity.camera.transform.position, otherEntity.body.transform.position), 2);
     }
 
     [Fact]
@@ -145,7 +155,7 @@ public class AdventureTests
     {
         using var game = new Game();
         var manager = game.Control.healthCapsuleManager;
-        manager.setWorldCapsuleData("Meadow, 3;Cave, 2");
+        manager.setWorldCapsuleData("Meadow, 3;Cave, 2;Well, 1");
         manager.setCapsuleData("Meadow, 1, 3");
         manager.addCapsule("Meadow", 3);
         Assert.Equal("Meadow, 1, 3", manager.getCapsuleData());
@@ -157,6 +167,10 @@ public class AdventureTests
         manager.addCapsule("Meadow", 2);
         Assert.Equal("Meadow, 3, 1, 2, 3;Cave, 1, 5", manager.getCapsuleData());
         Assert.Equal((3f, 3f), (game.Control.health, game.Control.maxHealth));
+        // The only capsule of an area completes it at once, and only once.
+        manager.addCapsule("Well", 1);
+        manager.addCapsule("Well", 1);
+        Assert.Equal((4f, 4f), (game.Control.health, game.Control.maxHealth));
     }
 
     [Fact]
