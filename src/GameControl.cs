@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using PlayFab;
 using PlayFab.ClientModels;
@@ -108,12 +109,12 @@ public class GameControl : MonoBehaviour
             }
             if (dataResult.Data.ContainsKey("SavedLocation")) {
 
-                // Reads the "x, y, z" form that save writes; double.Parse accepts the leading
-                // spaces. Fewer than three parts throws.
+                // Reads the "x, y, z" form that save writes, with '.' decimals whatever the
+                // locale; double.Parse accepts the leading spaces. Fewer than three parts throws.
                 string[] coords = dataResult.Data["SavedLocation"].Value.Split(',');
-                savedLocationX = double.Parse(coords[0]);
-                savedLocationY = double.Parse(coords[1]);
-                savedLocationZ = double.Parse(coords[2]);
+                savedLocationX = double.Parse(coords[0], CultureInfo.InvariantCulture);
+                savedLocationY = double.Parse(coords[1], CultureInfo.InvariantCulture);
+                savedLocationZ = double.Parse(coords[2], CultureInfo.InvariantCulture);
             } else {
                 Debug.Log("Missing a data value");
             }
@@ -149,7 +150,7 @@ public class GameControl : MonoBehaviour
     // And also quits the game
     public void saveAndQuit()
     {
-        // Set before saving so the success callback knows to quit; the flag is never cleared.
+        // Set before saving so the success callback knows to quit; a failed upload clears it.
         quitAfterSave = true;
         save();
     }
@@ -177,7 +178,7 @@ public class GameControl : MonoBehaviour
             {"Username", username},
             {"MaxHealth", "" + maxHealth},
             {"Health", "" + health},
-            {"SavedLocation", "" + savedLocationX + ", " + savedLocationY + ", " + savedLocationZ },
+            {"SavedLocation", savedLocationX.ToString(CultureInfo.InvariantCulture) + ", " + savedLocationY.ToString(CultureInfo.InvariantCulture) + ", " + savedLocationZ.ToString(CultureInfo.InvariantCulture) },
             {"CapsuleData", healthCapsuleManager.getCapsuleData() }
 
             }
@@ -201,6 +202,7 @@ public class GameControl : MonoBehaviour
             {
                 Debug.Log("Got error:");
                 Debug.Log(error.GenerateErrorReport());
+                quitAfterSave = false;
             });
     }
 

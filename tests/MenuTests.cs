@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using Photon.Pun;
 using UnityEngine;
@@ -61,6 +62,11 @@ public class MenuTests
     [Fact]
     public void MainMenuSavesAndALaterRunRestoresThePlayer()
     {
+        // Under a locale that writes decimals with a comma.
+        var culture = CultureInfo.CurrentCulture;
+        var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        (comma.NumberFormat.NumberDecimalSeparator, comma.NumberFormat.NumberGroupSeparator) = (",", ".");
+        CultureInfo.CurrentCulture = comma;
         var folder = Game.NewFolder();
         using (var first = new Game(folder))
         {
@@ -76,7 +82,9 @@ public class MenuTests
         Assert.Equal(("3", "3"), (game.Text("HP"), game.Text("MaxHP")));
         Assert.Equal("Meadow, 3, 1, 2, 3", game.Control.healthCapsuleManager.getCapsuleData());
         Assert.Equal(28.877f + 11, game.Position("Body").z, 1);
+        Assert.Equal(194.35, game.Control.savedLocationX, 2);
         Directory.Delete(folder, true);
+        CultureInfo.CurrentCulture = culture;
     }
 
     [Fact]
