@@ -28,11 +28,8 @@ public partial class NetworkManagerScript : MonoBehaviour {
     }
 
     private void enterMultiplayerMode() {
-        if (attemptToJoinServer() == false) {
-            print("hap3");
-            startHosting();
-            print("Started Room");
-        }
+        // The listing answers later, so onListingMatches hosts when there is no match to join.
+        attemptToJoinServer();
         print("hap4");
     }
 
@@ -44,7 +41,7 @@ public partial class NetworkManagerScript : MonoBehaviour {
     private bool attemptToJoinServer() {
         joinedMatch = false;
         // ListMatches answers through a callback, so joinedMatch is still false when checked just
-        // below and this method returns false.
+        // below and this method returns false; the callback joins or hosts.
         net.matchMaker.ListMatches(0, 20, "", false, 0, 0, onListingMatches);
         if (joinedMatch) {
             print("Joined Room");
@@ -64,6 +61,10 @@ public partial class NetworkManagerScript : MonoBehaviour {
             // Joins the first match listed.
             net.matchMaker.JoinMatch(matches[0].networkId, "", "", "", 0, 0, net.OnMatchJoined);
             joinedMatch = true;
+        } else {
+            print("hap3");
+            startHosting();
+            print("Started Room");
         }
     }
 

@@ -65,6 +65,6 @@ public class WorldBuilderTests
 
         var again = game.Run("key Escape", "click MainMenu", "click Adventure", "wait 0.2");
         Assert.Contains("UNet: joined match 1", again);
-        Assert.Contains("UNet: hosting match 2", again);
+        Assert.DoesNotContain("hosting", again);
     }
 }
