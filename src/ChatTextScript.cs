@@ -17,9 +17,13 @@ public class ChatTextScript : MonoBehaviour
         gameControl = FindObjectOfType<GameControl>();
         numMessages = 0;
 
+        // The chat controller that survives scene loads sends for this view and shows what it gets.
+        chatControllerScript = ChatControllerScript.chatControllerScript;
+        chatControllerScript.chatTextScript = this;
+
         chatText.text = "";
 
-        // Sends on any end of editing, including focus loss; empty text is ignored.
+        // Sends on any end of editing, including focus loss; empty or blank text is ignored.
         input.onEndEdit.AddListener(a => { sendMessageToServer(); });
     }
 
@@ -41,7 +45,7 @@ public class ChatTextScript : MonoBehaviour
         fixEventSystem();
 
         //If the chat box is not empty
-        if (input.text.CompareTo("") != 0)
+        if (input.text.Trim().CompareTo("") != 0)
         {
             chatControllerScript.chatMessage(input.text.Trim());
 

@@ -39,6 +39,10 @@ public class ChatTests
         Assert.Equal("", game.Get<InputField>("ChatInput").text);
         game.Run("key W 20");
         Assert.NotEqual(before, game.Position("Body"));
+
+        // Back in the scene a second time, the chat still sends and shows.
+        game.Run("key Escape", "click MainMenu", "click Adventure", "wait 1", "type ChatInput again");
+        Assert.EndsWith("\nAmy: again", game.Text("ChatText"));
     }
 
     [Fact]
