@@ -12,7 +12,7 @@ public class LoggedInWindowView : MonoBehaviour {
 	public Button continueButton;
     private PlayFabAuthService _AuthService = PlayFabAuthService.Instance;
 
-    private void OnEnable () {
+    private void Start () {
 		continueButton.onClick.AddListener(OnContinueClicked);
 	}
 
