@@ -106,7 +106,7 @@ namespace UnityEngine
         public Quaternion rotation
         {
             get => rot;
-            set => rot = value.x == 0 && value.y == 0 && value.z == 0 && value.w == 0 ? Quaternion.identity : value;
+            set => rot = value;
         }
         public Vector3 forward
         {
