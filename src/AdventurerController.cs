@@ -230,19 +230,19 @@ public class AdventurerController : MonoBehaviour
         {
             return true;
         }
-        if (Physics.Raycast(new Vector3(transform.position.x + (float)GetComponent<Collider>().bounds.extents.x, transform.position.y, transform.position.z + (float)GetComponent<Collider>().bounds.extents.z), -Vector3.up, (float)(GetComponent<Collider>().bounds.extents.y + raycastLimit)))
+        if (Physics.Raycast(new Vector3(transform.position.x + GetComponent<Collider>().bounds.extents.x, transform.position.y, transform.position.z + GetComponent<Collider>().bounds.extents.z), -Vector3.up, (float)(GetComponent<Collider>().bounds.extents.y + raycastLimit)))
         {
             return true;
         }
-        if (Physics.Raycast(new Vector3(transform.position.x - (float)GetComponent<Collider>().bounds.extents.x, transform.position.y, transform.position.z + (float)GetComponent<Collider>().bounds.extents.z), -Vector3.up, (float)(GetComponent<Collider>().bounds.extents.y + raycastLimit)))
+        if (Physics.Raycast(new Vector3(transform.position.x - GetComponent<Collider>().bounds.extents.x, transform.position.y, transform.position.z + GetComponent<Collider>().bounds.extents.z), -Vector3.up, (float)(GetComponent<Collider>().bounds.extents.y + raycastLimit)))
         {
             return true;
         }
-        if (Physics.Raycast(new Vector3(transform.position.x + (float)GetComponent<Collider>().bounds.extents.x, transform.position.y, transform.position.z - (float)GetComponent<Collider>().bounds.extents.z), -Vector3.up, (float)(GetComponent<Collider>().bounds.extents.y + raycastLimit)))
+        if (Physics.Raycast(new Vector3(transform.position.x + GetComponent<Collider>().bounds.extents.x, transform.position.y, transform.position.z - GetComponent<Collider>().bounds.extents.z), -Vector3.up, (float)(GetComponent<Collider>().bounds.extents.y + raycastLimit)))
         {
             return true;
         }
-        if (Physics.Raycast(new Vector3(transform.position.x - (float)GetComponent<Collider>().bounds.extents.x, transform.position.y, transform.position.z - (float)GetComponent<Collider>().bounds.extents.z), -Vector3.up, (float)(GetComponent<Collider>().bounds.extents.y + raycastLimit)))
+        if (Physics.Raycast(new Vector3(transform.position.x - GetComponent<Collider>().bounds.extents.x, transform.position.y, transform.position.z - GetComponent<Collider>().bounds.extents.z), -Vector3.up, (float)(GetComponent<Collider>().bounds.extents.y + raycastLimit)))
         {
             return true;
         }
