@@ -45,11 +45,7 @@ public class OnlineLauncher : MonoBehaviourPunCallbacks
             // Set before disconnecting, so the callback below switches to offline mode.
             enterOfflineMode = true;
 
-            NetworkRoomController networkRoomControl = null;
-            if (networkRoomControl == null)
-            {
-                networkRoomControl = FindObjectOfType<NetworkRoomController>();
-            }
+            NetworkRoomController networkRoomControl = FindObjectOfType<NetworkRoomController>();
             networkRoomControl.quitMultiplayer();
         }
     }
@@ -74,7 +70,7 @@ public class OnlineLauncher : MonoBehaviourPunCallbacks
         {
             IsVisible = true,
             IsOpen = true,
-            MaxPlayers = (byte)18
+            MaxPlayers = 18
         };
         PhotonNetwork.CreateRoom("Room " + randomRoomName, roomOptions);
     }
