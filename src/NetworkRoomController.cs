@@ -82,7 +82,6 @@ public class NetworkRoomController : MonoBehaviourPunCallbacks, IInRoomCallbacks
     void StartGame()
     {
         isGameLoaded = true;
-        isGameLoaded = true;
 
         // Called locally, not as an RPC, so each client spawns only its own player.
         RPC_CreatePlayer();
