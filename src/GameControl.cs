@@ -172,7 +172,7 @@ public class GameControl : MonoBehaviour
         {
             updatePlayerSavedCords();
         }
-        PlayFab.ClientModels.UpdateUserDataRequest query = new PlayFab.ClientModels.UpdateUserDataRequest()
+        UpdateUserDataRequest query = new UpdateUserDataRequest()
         {
             Data = new Dictionary<string, string>() {
             {"Username", username},
