@@ -73,14 +73,14 @@ public class HealthCapsuleManager : MonoBehaviour
             }
 
             //boolean for whether the area still lacks the capsule number
-            bool doesAreaHaveCapsuleNumber = false;
+            bool doesAreaLackCapsuleNumber = false;
             if (areaArray.Length < 3) //if not capsule numbers exist yet
             {
-                doesAreaHaveCapsuleNumber = true;
+                doesAreaLackCapsuleNumber = true;
             }
             else //if the area does have capsule numbers
             {
-                doesAreaHaveCapsuleNumber = true;
+                doesAreaLackCapsuleNumber = true;
                 for (int i = 2; i < areaArray.Length; i++) //for all capsule numbers, check to see if the desired capsule number already exists
                 {
                     int currentCapsuleNumber = int.Parse(areaArray[i]);
@@ -89,13 +89,13 @@ public class HealthCapsuleManager : MonoBehaviour
                     if (currentCapsuleNumber > capsuleNumber) {break;}
                     if (currentCapsuleNumber == capsuleNumber)
                     {
-                        doesAreaHaveCapsuleNumber = false;
+                        doesAreaLackCapsuleNumber = false;
                         break;
                     }
                 }
             }
 
-            if (doesAreaHaveCapsuleNumber) //if the area does not already have the capsule number
+            if (doesAreaLackCapsuleNumber) //if the area does not already have the capsule number
             {
                 #region Update areaData
                 bool setIsFull = false;
